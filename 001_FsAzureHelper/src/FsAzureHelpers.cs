@@ -78,12 +78,12 @@ namespace FsAzureHelper
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<Unit> ExistsAsync(this CloudQueue _this)
+        public static FSharpAsync<bool> ExistsAsync(this CloudQueue _this)
         {
-            return FSharpAsync.FromBeginEnd<Unit>(
+            return FSharpAsync.FromBeginEnd<bool>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => _this.BeginExists(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndExists(result); return null; }),
+                FSharpFunc<IAsyncResult, bool>.FromConverter(result => _this.EndExists(result)),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         

@@ -85,6 +85,18 @@ namespace Closures {
             public System.Collections.Generic.IEnumerator<int> enum0;
             public int pc;
             public char current;
+            public BoardCharSequence(WordGridGame.GameBoard @this, int row, int col, WordGridGame.Tile tile, Microsoft.FSharp.Core.FSharpOption<WordGridGame.Tile> matchValue, Microsoft.FSharp.Core.FSharpOption<WordGridGame.Tile> unionCase, System.Collections.Generic.IEnumerator<int> @enum, System.Collections.Generic.IEnumerator<int> enum0, int pc, char current) {
+                this.@this = @this;
+                this.row = row;
+                this.col = col;
+                this.tile = tile;
+                this.matchValue = matchValue;
+                this.unionCase = unionCase;
+                this.@enum = @enum;
+                this.enum0 = enum0;
+                this.pc = pc;
+                this.current = current;
+            }
             public override int GenerateNext(ref System.Collections.Generic.IEnumerable<char> next) {
                 bool inInner = false;
                 bool done = false;
@@ -338,8 +350,12 @@ namespace Closures {
         internal partial class ResultsQueueBindAsync : Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> {
             public WordGridGame.Game @this;
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
+            internal ResultsQueueBindAsync(WordGridGame.Game @this, Microsoft.FSharp.Control.FSharpAsyncBuilder builder) {
+                this.@this = @this;
+                this.builder = builder;
+            }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(bool created) {
-                return builder.Bind<bool, Microsoft.FSharp.Core.Unit>(FsAzureHelper.FsAzureHelpers.__n52c7f6d88727221248645d32(this.@this.resultsQueue), new ReturnFlagAsync(builder));
+                return builder.Bind<bool, Microsoft.FSharp.Core.Unit>(FsAzureHelper.FsAzureHelpers.CreateIfNotExistsAsync(this.@this.resultsQueue), new ReturnFlagAsync(builder));
             }
         }
         /// <summary>
@@ -350,7 +366,7 @@ namespace Closures {
             public WordGridGame.Game @this;
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
-                return builder.Bind<bool, Microsoft.FSharp.Core.Unit>(FsAzureHelper.FsAzureHelpers.__n52c7f6d88727221248645d32(this.@this.lookupQueue), new ResultsQueueBindAsync(this.@this, builder));
+                return builder.Bind<bool, Microsoft.FSharp.Core.Unit>(FsAzureHelper.FsAzureHelpers.CreateIfNotExistsAsync(this.@this.lookupQueue), new ResultsQueueBindAsync(this.@this, builder));
             }
         }
         /// <summary>
@@ -550,6 +566,10 @@ namespace Closures {
         internal partial class MessageHeaderMatcher : Microsoft.FSharp.Core.FSharpFunc<Microsoft.WindowsAzure.StorageClient.CloudQueueMessage, Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>> {
             public WordGridGame.Game @this;
             public string messageHeader;
+            internal MessageHeaderMatcher(WordGridGame.Game @this, string messageHeader) {
+                this.@this = @this;
+                this.messageHeader = messageHeader;
+            }
             public override Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>> Invoke(Microsoft.WindowsAzure.StorageClient.CloudQueueMessage message) {
                 // The first line is the correlation header and the rest is the body. An empty
                 // message still gives one element, so lines[0] always exists.
@@ -605,12 +625,16 @@ namespace Closures {
         internal partial class DeleteMatchingMessageAsync : Microsoft.FSharp.Core.FSharpFunc<Microsoft.WindowsAzure.StorageClient.CloudQueueMessage, Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>> {
             public WordGridGame.Game @this;
             public string messageHeader;
+            internal DeleteMatchingMessageAsync(WordGridGame.Game @this, string messageHeader) {
+                this.@this = @this;
+                this.messageHeader = messageHeader;
+            }
             public override Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>> Invoke(Microsoft.WindowsAzure.StorageClient.CloudQueueMessage message) {
                 string[] lines = message.AsString.Split(new char[]{'\n'});
                 if (string.Equals(lines[0], messageHeader)) {
                     // The delete is started as a background async operation and not awaited, so
                     // the body is returned even if the delete later fails.
-                    Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> deleteMessage = FsAzureHelper.FsAzureHelpers.__n8f5a741a28e72eabe6fa87f3(this.@this.resultsQueue, message.Id, message.PopReceipt);
+                    Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> deleteMessage = FsAzureHelper.FsAzureHelpers.DeleteMessageAsync(this.@this.resultsQueue, message.Id, message.PopReceipt);
                     Microsoft.FSharp.Control.FSharpAsync.Start(deleteMessage, null);
                     Microsoft.FSharp.Collections.FSharpList<string> body = Microsoft.FSharp.Collections.ListModule.Tail<string>(Microsoft.FSharp.Collections.ArrayModule.ToList<string>(lines));
                     return Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>.Some(body);
@@ -622,6 +646,11 @@ namespace Closures {
             public WordGridGame.Game @this;
             public string messageHeader;
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
+            internal MessageBatchFinder(WordGridGame.Game @this, string messageHeader, Microsoft.FSharp.Control.FSharpAsyncBuilder builder) {
+                this.@this = @this;
+                this.messageHeader = messageHeader;
+                this.builder = builder;
+            }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>> Invoke(System.Collections.Generic.IEnumerable<Microsoft.WindowsAzure.StorageClient.CloudQueueMessage> messages) {
                 Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>> response = Microsoft.FSharp.Collections.SeqModule.TryPick<Microsoft.WindowsAzure.StorageClient.CloudQueueMessage, Microsoft.FSharp.Collections.FSharpList<string>>(new DeleteMatchingMessageAsync(this.@this, messageHeader), messages);
                 return builder.Return<Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>>(response);
@@ -632,7 +661,7 @@ namespace Closures {
             public string messageHeader;
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
-                return builder.Bind<System.Collections.Generic.IEnumerable<Microsoft.WindowsAzure.StorageClient.CloudQueueMessage>, Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>>(FsAzureHelper.FsAzureHelpers.__nbad66c1d857f059529475570(this.@this.resultsQueue, 32), new MessageBatchFinder(this.@this, messageHeader, builder));
+                return builder.Bind<System.Collections.Generic.IEnumerable<Microsoft.WindowsAzure.StorageClient.CloudQueueMessage>, Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>>(FsAzureHelper.FsAzureHelpers.GetMessagesAsync(this.@this.resultsQueue, 32), new MessageBatchFinder(this.@this, messageHeader, builder));
             }
         }
         internal class ReturnValueAsync : Microsoft.FSharp.Core.FSharpFunc<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>>> {
@@ -679,12 +708,22 @@ namespace Closures {
             public string messageHeader;
             public int n;
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
+            internal TryFindResponseAsync(WordGridGame.Game @this, Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>>>> findResponse, string messageHeader, int n, Microsoft.FSharp.Control.FSharpAsyncBuilder builder) {
+                this.@this = @this;
+                this.findResponse = findResponse;
+                this.messageHeader = messageHeader;
+                this.n = n;
+                this.builder = builder;
+            }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
                 return builder.Bind<Microsoft.FSharp.Core.FSharpOption<Microsoft.FSharp.Collections.FSharpList<string>>, Microsoft.FSharp.Collections.FSharpList<string>>(this.@this.TryFindResponse(messageHeader), new FindResponseContinuation(findResponse, messageHeader, n, builder));
             }
         }
         internal partial class FindResponseCurried : Microsoft.FSharp.Core.OptimizedClosures.FSharpFunc<string, int, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>>> {
             public WordGridGame.Game @this;
+            internal FindResponseCurried(WordGridGame.Game @this) {
+                this.@this = @this;
+            }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>> Invoke(string messageHeader, int n) {
                 Microsoft.FSharp.Control.FSharpAsyncBuilder builder = Microsoft.FSharp.Core.ExtraTopLevelOperators.DefaultAsyncBuilder;
                 return builder.Delay<Microsoft.FSharp.Collections.FSharpList<string>>(new TryFindResponseAsync(this.@this, this, messageHeader, n, builder));
@@ -721,6 +760,11 @@ namespace Closures {
             public WordGridGame.Game @this;
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
             public string messageHeader;
+            internal FetchStatusAsync(WordGridGame.Game @this, Microsoft.FSharp.Control.FSharpAsyncBuilder builder, string messageHeader) {
+                this.@this = @this;
+                this.builder = builder;
+                this.messageHeader = messageHeader;
+            }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, bool>>> Invoke(Microsoft.FSharp.Core.Unit unitVar) {
                 Microsoft.FSharp.Core.FSharpFunc<string, Microsoft.FSharp.Core.FSharpFunc<int, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>>>> findResponse = new FindResponseCurried(this.@this);
                 return builder.Bind<Microsoft.FSharp.Collections.FSharpList<string>, Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, bool>>>(Microsoft.FSharp.Core.FSharpFunc<string, int>.InvokeFast<Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Collections.FSharpList<string>>>(findResponse, messageHeader, 0), new StatusListMapper(builder));
@@ -747,7 +791,7 @@ namespace Closures {
                 string messageHeader = now.ToLongTimeString() + " " + now.ToLongDateString() + " " + playerId.ToString() + " " + gameId.ToString();
                 // The message is the header followed by one word per line, joined with '\n'.
                 Microsoft.WindowsAzure.StorageClient.CloudQueueMessage message = new Microsoft.WindowsAzure.StorageClient.CloudQueueMessage(Microsoft.FSharp.Core.StringModule.Concat("\n", Microsoft.FSharp.Collections.FSharpList<string>.Cons(messageHeader, words)));
-                return builder.Bind<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, bool>>>(FsAzureHelper.FsAzureHelpers.__nf8ec88cc2588e82f28102872(this.@this.lookupQueue, message), new FetchStatusAsync(this.@this, builder, messageHeader));
+                return builder.Bind<Microsoft.FSharp.Core.Unit, Microsoft.FSharp.Collections.FSharpList<System.Tuple<string, bool>>>(FsAzureHelper.FsAzureHelpers.AddMessage(this.@this.lookupQueue, message), new FetchStatusAsync(this.@this, builder, messageHeader));
             }
         }
         internal sealed partial class NeighbourLeftTiles : Microsoft.FSharp.Core.CompilerServices.GeneratedSequenceBase<WordGridGame.Tile> {
@@ -755,6 +799,12 @@ namespace Closures {
             public WordGridGame.Move move;
             public int pc;
             public WordGridGame.Tile current;
+            public NeighbourLeftTiles(WordGridGame.Game @this, WordGridGame.Move move, int pc, WordGridGame.Tile current) {
+                this.@this = @this;
+                this.move = move;
+                this.pc = pc;
+                this.current = current;
+            }
             public override int GenerateNext(ref System.Collections.Generic.IEnumerable<WordGridGame.Tile> next) {
                 switch (pc) {
                 case 1:
@@ -807,6 +857,12 @@ namespace Closures {
             public WordGridGame.Move move;
             public int pc;
             public WordGridGame.Tile current;
+            public NeighbourAboveTiles(WordGridGame.Game @this, WordGridGame.Move move, int pc, WordGridGame.Tile current) {
+                this.@this = @this;
+                this.move = move;
+                this.pc = pc;
+                this.current = current;
+            }
             public override int GenerateNext(ref System.Collections.Generic.IEnumerable<WordGridGame.Tile> next) {
                 switch (pc) {
                 case 1:

@@ -17,6 +17,35 @@ namespace WordGridGame {
         internal int score;
         internal string name;
 
+        public Player(int userId, int gameId, int playerId, string name, int score, FSharpList<Tile> tiles)
+        {
+            this.userId = userId;
+            this.gameId = gameId;
+            this.playerId = playerId;
+            this.name = name;
+            this.score = score;
+            this.tiles = tiles;
+        }
+
+        /// <summary>
+        /// Loads the player of that game: user id and name from Players, rack and score from
+        /// GamePlayers.
+        /// </summary>
+        public Player(int gameId, int playerId)
+        {
+            var mm = sqldata.GetDataContext();
+            var row = (from player in mm.Players
+                       join gamep in mm.GamePlayers on player.Id equals gamep.PlayerId
+                       where gamep.GameId == gameId && player.Id == playerId
+                       select new { player.UserId, player.UserName, gamep.Tiles, gamep.Score }).Single();
+            this.userId = row.UserId;
+            this.gameId = gameId;
+            this.playerId = playerId;
+            this.name = row.UserName;
+            this.score = row.Score;
+            this.tiles = Tile.FromText(row.Tiles);
+        }
+
         public int UserId { get { return this.userId; } }
         public int GameId { get { return this.gameId; } }
         public int PlayerId { get { return this.playerId; } }

@@ -1,0 +1,7 @@
+namespace WordGridGame {
+    public enum Direction {
+        Across,
+        Down,
+        Single
+    }
+}

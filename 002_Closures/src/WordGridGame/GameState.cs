@@ -1,0 +1,6 @@
+namespace WordGridGame {
+    public enum GameState {
+        InProgress = 0,
+        Finished = 1
+    }
+}

@@ -1,0 +1,34 @@
+#!/usr/bin/env bash
+# Installs what is missing and starts, each only if it is not running yet, what the tests and the
+# example need: PostgreSQL with the game's database, Azurite's queue service, and the dictionary
+# stand-in (stubs/Lookup).
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export DataConnectionString="${DataConnectionString:-UseDevelopmentStorage=true}"
+state=/tmp/wordgrid
+mkdir -p "$state"
+
+if ! command -v pg_ctlcluster >/dev/null || [ ! -e /usr/share/dict/words ]; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql wamerican >/dev/null
+fi
+azurite=/opt/azurite/node_modules/.bin/azurite-queue
+[ -x "$azurite" ] || npm install --silent --prefix /opt/azurite azurite@3.37.0
+
+version=$(ls /etc/postgresql | sort -n | tail -n 1)
+pg_ctlcluster "$version" main status >/dev/null || pg_ctlcluster "$version" main start
+if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'wordgrid'\"" | grep -q 1; then
+    su postgres -c "psql -q -c \"CREATE ROLE wordgrid LOGIN PASSWORD 'wordgrid'\" -c 'CREATE DATABASE wordgrid OWNER wordgrid'"
+    PGPASSWORD=wordgrid psql -q -h localhost -U wordgrid -d wordgrid -f 002_Closures/src/WordGridGame/schema.sql
+fi
+
+if ! (exec 3<>/dev/tcp/127.0.0.1/10001) 2>/dev/null; then
+    setsid nohup "$azurite" --skipApiVersionCheck --inMemoryPersistence --silent --queuePort 10001 \
+        >"$state/azurite.log" 2>&1 </dev/null &
+    for _ in $(seq 50); do (exec 3<>/dev/tcp/127.0.0.1/10001) 2>/dev/null && break; sleep 0.2; done
+fi
+
+if ! pgrep -f "$state/lookup/Lookup.dll" >/dev/null; then
+    dotnet build -v q -nologo stubs/Lookup/Lookup.csproj -o "$state/lookup" >/dev/null
+    setsid nohup dotnet "$state/lookup/Lookup.dll" >"$state/lookup.log" 2>&1 </dev/null &
+fi
