@@ -8,7 +8,7 @@ export DataConnectionString="${DataConnectionString:-UseDevelopmentStorage=true}
 state=/tmp/wordgrid
 mkdir -p "$state"
 
-if ! command -v pg_ctlcluster >/dev/null || [ ! -e /usr/share/dict/words ]; then
+if ! compgen -G "/usr/lib/postgresql/*/bin/postgres" >/dev/null || [ ! -e /usr/share/dict/words ]; then
     apt-get update -qq
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq postgresql wamerican >/dev/null
 fi
