@@ -225,7 +225,7 @@ namespace WordGridGame {
         /// A word's text, each blank read as the letter it stands for.
         /// </summary>
         internal static string WordText(FSharpList<Tile> word) {
-            return new string(word.Select(tile => tile.BlankLetter != null ? (char)('A' + (int)tile.BlankLetter.Value - 1) : tile.LetterChar).ToArray());
+            return new string(word.Select(tile => Tile.letterChar[(int)(tile.BlankLetter != null ? tile.BlankLetter.Value : tile.LetterValue)]).ToArray());
         }
     }
 }
