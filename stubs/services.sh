@@ -16,7 +16,15 @@ azurite=/opt/azurite/node_modules/.bin/azurite-queue
 [ -x "$azurite" ] || npm install --silent --prefix /opt/azurite azurite@3.37.0
 
 version=$(ls /etc/postgresql | sort -n | tail -n 1)
-pg_ctlcluster "$version" main status >/dev/null || pg_ctlcluster "$version" main start
+if ! pg_isready -q; then
+    # A server killed with the machine leaves its pid and socket lock files behind, and on a new boot
+    # that pid can be another process: pg_ctlcluster would then take the cluster for running.
+    pid=$(head -n 1 "/var/lib/postgresql/$version/main/postmaster.pid" 2>/dev/null || true)
+    if [ -n "$pid" ] && [ "$(ps -o comm= -p "$pid" || true)" != postgres ]; then
+        rm -f "/var/lib/postgresql/$version/main/postmaster.pid" /var/run/postgresql/.s.PGSQL.5432*
+    fi
+    pg_ctlcluster "$version" main start
+fi
 if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'wordgrid'\"" | grep -q 1; then
     su postgres -c "psql -q -c \"CREATE ROLE wordgrid LOGIN PASSWORD 'wordgrid'\" -c 'CREATE DATABASE wordgrid OWNER wordgrid'"
     PGPASSWORD=wordgrid psql -q -h localhost -U wordgrid -d wordgrid -f 002_Closures/src/WordGridGame/schema.sql
