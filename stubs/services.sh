@@ -27,7 +27,7 @@ if ! pg_isready -q; then
 fi
 if ! su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'wordgrid'\"" | grep -q 1; then
     su postgres -c "psql -q -c \"CREATE ROLE wordgrid LOGIN PASSWORD 'wordgrid'\" -c 'CREATE DATABASE wordgrid OWNER wordgrid'"
-    PGPASSWORD=wordgrid psql -q -h localhost -U wordgrid -d wordgrid -f 002_Closures/src/WordGridGame/schema.sql
+    PGPASSWORD=wordgrid psql -q -h localhost -U wordgrid -d wordgrid -f WordGridGame/src/WordGridGame/schema.sql
 fi
 
 if ! (exec 3<>/dev/tcp/127.0.0.1/10001) 2>/dev/null; then
