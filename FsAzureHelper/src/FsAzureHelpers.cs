@@ -34,12 +34,12 @@ namespace FsAzureHelper
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<Unit> CreateAsync(this CloudQueue _this)
+        public static FSharpAsync<Unit> CreateAsync(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<Unit>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginCreate(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndCreate(result); return null; }),
+                    args => @this.BeginCreate(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndCreate(result); return null; }),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
@@ -47,12 +47,12 @@ namespace FsAzureHelper
         /// Unlike CreateAsync, this surfaces the bool from EndCreateIfNotExist so callers can tell
         /// whether the queue was newly made.
         /// </summary>
-        public static FSharpAsync<bool> CreateIfNotExistsAsync(this CloudQueue _this)
+        public static FSharpAsync<bool> CreateIfNotExistsAsync(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<bool>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginCreateIfNotExist(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, bool>.FromConverter(result => _this.EndCreateIfNotExist(result)),
+                    args => @this.BeginCreateIfNotExist(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, bool>.FromConverter(result => @this.EndCreateIfNotExist(result)),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
@@ -60,48 +60,48 @@ namespace FsAzureHelper
         /// Sends whatever metadata is currently set on the queue object, read when the workflow
         /// runs rather than when this method is called.
         /// </summary>
-        public static FSharpAsync<Unit> SetMetadataAsync(this CloudQueue _this)
+        public static FSharpAsync<Unit> SetMetadataAsync(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<Unit>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginSetMetadata(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndSetMetadata(result); return null; }),
+                    args => @this.BeginSetMetadata(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndSetMetadata(result); return null; }),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<Unit> DeleteAsync(this CloudQueue _this)
+        public static FSharpAsync<Unit> DeleteAsync(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<Unit>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginDelete(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndDelete(result); return null; }),
+                    args => @this.BeginDelete(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndDelete(result); return null; }),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<bool> ExistsAsync(this CloudQueue _this)
+        public static FSharpAsync<bool> ExistsAsync(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<bool>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginExists(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, bool>.FromConverter(result => _this.EndExists(result)),
+                    args => @this.BeginExists(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, bool>.FromConverter(result => @this.EndExists(result)),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<Unit> FetchAttributesAsync(this CloudQueue _this)
+        public static FSharpAsync<Unit> FetchAttributesAsync(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<Unit>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginFetchAttributes(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndFetchAttributes(result); return null; }),
+                    args => @this.BeginFetchAttributes(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndFetchAttributes(result); return null; }),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<CloudQueueMessage> GetAsyncMessage(this CloudQueue _this)
+        public static FSharpAsync<CloudQueueMessage> GetAsyncMessage(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<CloudQueueMessage>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginGetMessage(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, CloudQueueMessage>.FromConverter(result => _this.EndGetMessage(result)),
+                    args => @this.BeginGetMessage(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, CloudQueueMessage>.FromConverter(result => @this.EndGetMessage(result)),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
@@ -118,12 +118,12 @@ namespace FsAzureHelper
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
         
-        public static FSharpAsync<CloudQueueMessage> PeekAsyncMessage(this CloudQueue _this)
+        public static FSharpAsync<CloudQueueMessage> PeekAsyncMessage(this CloudQueue @this)
         {
             return FSharpAsync.FromBeginEnd<CloudQueueMessage>(
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
-                    args => _this.BeginPeekMessage(args.Item1, args.Item2)),
-                FSharpFunc<IAsyncResult, CloudQueueMessage>.FromConverter(result => _this.EndPeekMessage(result)),
+                    args => @this.BeginPeekMessage(args.Item1, args.Item2)),
+                FSharpFunc<IAsyncResult, CloudQueueMessage>.FromConverter(result => @this.EndPeekMessage(result)),
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
 
@@ -140,13 +140,13 @@ namespace FsAzureHelper
                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
 
-        public static FSharpAsync<Unit> DeleteMessageAsync(this CloudQueue _this,CloudQueueMessage message)
+        public static FSharpAsync<Unit> DeleteMessageAsync(this CloudQueue @this,CloudQueueMessage message)
         {
             return FSharpAsync.FromBeginEnd<CloudQueueMessage, Unit>(
                  message,
                  FSharpFunc<Tuple<CloudQueueMessage, AsyncCallback, object>, IAsyncResult>.FromConverter(
-                     args => _this.BeginDeleteMessage(args.Item1, args.Item2, args.Item3)),
-                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndDeleteMessage(result); return null; }),
+                     args => @this.BeginDeleteMessage(args.Item1, args.Item2, args.Item3)),
+                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndDeleteMessage(result); return null; }),
                  (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
 
@@ -154,14 +154,14 @@ namespace FsAzureHelper
         /// Use this overload when only the id and pop receipt were kept; both must come from the
         /// same read of the message, and they are passed through unchanged.
         /// </summary>
-        public static FSharpAsync<Unit> DeleteMessageAsync(this CloudQueue _this, string messageId, string popReceipt)
+        public static FSharpAsync<Unit> DeleteMessageAsync(this CloudQueue @this, string messageId, string popReceipt)
         {
             return FSharpAsync.FromBeginEnd<string, string,Unit>(
                  messageId,
                  popReceipt,
                  FSharpFunc<Tuple<string,string,AsyncCallback, object>, IAsyncResult>.FromConverter(
-                     args => _this.BeginDeleteMessage(args.Item1, args.Item2, args.Item3, args.Item4)),
-                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { _this.EndDeleteMessage(result); return null; }),
+                     args => @this.BeginDeleteMessage(args.Item1, args.Item2, args.Item3, args.Item4)),
+                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndDeleteMessage(result); return null; }),
                  (FSharpOption<FSharpFunc<Unit, Unit>>)null);
         }
 
