@@ -22,7 +22,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<CloudQueueMessage, AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginAddMessage(args.Item1, args.Item2, args.Item3)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndAddMessage(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<Unit> Clear(this CloudQueue @this)
@@ -31,7 +31,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginClear(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndClear(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<Unit> CreateAsync(this CloudQueue @this)
@@ -40,7 +40,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginCreate(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndCreate(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         /// <summary>
@@ -53,7 +53,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginCreateIfNotExist(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, bool>.FromConverter(result => @this.EndCreateIfNotExist(result)),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         /// <summary>
@@ -66,7 +66,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginSetMetadata(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndSetMetadata(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<Unit> DeleteAsync(this CloudQueue @this)
@@ -75,7 +75,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginDelete(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndDelete(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<bool> ExistsAsync(this CloudQueue @this)
@@ -84,7 +84,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginExists(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, bool>.FromConverter(result => @this.EndExists(result)),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<Unit> FetchAttributesAsync(this CloudQueue @this)
@@ -93,7 +93,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginFetchAttributes(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndFetchAttributes(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<CloudQueueMessage> GetAsyncMessage(this CloudQueue @this)
@@ -102,7 +102,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginGetMessage(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, CloudQueueMessage>.FromConverter(result => @this.EndGetMessage(result)),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<IEnumerable<CloudQueueMessage>> GetMessagesAsync(this CloudQueue @this, int count)
@@ -115,7 +115,7 @@ namespace FsAzureHelper
                     args => @this.BeginGetMessages(args.Item1, args.Item2, args.Item3)),
                 FSharpFunc<IAsyncResult, IEnumerable<CloudQueueMessage>>.FromConverter(
                     result => @this.EndGetMessages(result)),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
         
         public static FSharpAsync<CloudQueueMessage> PeekAsyncMessage(this CloudQueue @this)
@@ -124,7 +124,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginPeekMessage(args.Item1, args.Item2)),
                 FSharpFunc<IAsyncResult, CloudQueueMessage>.FromConverter(result => @this.EndPeekMessage(result)),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
 
         public static FSharpAsync<IEnumerable<CloudQueueMessage>> PeekMessagesAsync(this CloudQueue @this, int count)
@@ -137,7 +137,7 @@ namespace FsAzureHelper
                     args => @this.BeginPeekMessages(args.Item1, args.Item2, args.Item3)),
                 FSharpFunc<IAsyncResult, IEnumerable<CloudQueueMessage>>.FromConverter(
                     result => @this.EndPeekMessages(result)),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
 
         public static FSharpAsync<Unit> DeleteMessageAsync(this CloudQueue @this,CloudQueueMessage message)
@@ -147,7 +147,7 @@ namespace FsAzureHelper
                  FSharpFunc<Tuple<CloudQueueMessage, AsyncCallback, object>, IAsyncResult>.FromConverter(
                      args => @this.BeginDeleteMessage(args.Item1, args.Item2, args.Item3)),
                  FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndDeleteMessage(result); return null; }),
-                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                 null);
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace FsAzureHelper
                  FSharpFunc<Tuple<string,string,AsyncCallback, object>, IAsyncResult>.FromConverter(
                      args => @this.BeginDeleteMessage(args.Item1, args.Item2, args.Item3, args.Item4)),
                  FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndDeleteMessage(result); return null; }),
-                 (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                 null);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace FsAzureHelper
                 FSharpFunc<Tuple<CloudQueueMessage,TimeSpan,MessageUpdateFields,AsyncCallback, object>, IAsyncResult>.FromConverter(
                     args => @this.BeginUpdateMessage(args.Item1, args.Item2, args.Item3, args.Item4, args.Item5)),
                 FSharpFunc<IAsyncResult, Unit>.FromConverter(result => { @this.EndUpdateMessage(result); return null; }),
-                (FSharpOption<FSharpFunc<Unit, Unit>>)null);
+                null);
         }
     }
 }
