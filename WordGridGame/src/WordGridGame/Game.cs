@@ -55,10 +55,10 @@ namespace WordGridGame {
             foreach (Player player in players) {
                 player.TilesFromList(new List<Tile>(this.DrawTiles(7)));
             }
-            var mm = sqldata.GetDataContext();
+            var db = sqldata.GetDataContext();
             var gameRow = new sqldata.ServiceTypes.Games { Name = name, GameState = (int)this.gameState, CurrentPlayerPosition = 0, Board = this.board.ToString(), TileBag = Tile.ToText(this.tileBag) };
-            mm.Games.Add(gameRow);
-            mm.SaveChanges();
+            db.Games.Add(gameRow);
+            db.SaveChanges();
             this.gameId = gameRow.Id;
             ArrayModule.IterateIndexed(new TileTables.AddPlayerToGameInvoker(this.gameId), players);
             foreach (Player player in players) {
@@ -69,9 +69,9 @@ namespace WordGridGame {
 
         public Game(int gameId) {
             this.BindQueues();
-            var mm = sqldata.GetDataContext();
-            var gameFromDb = mm.Games.Single(game => game.Id == gameId);
-            int[] playerIds = (from gamep in mm.GamePlayers
+            var db = sqldata.GetDataContext();
+            var gameFromDb = db.Games.Single(game => game.Id == gameId);
+            int[] playerIds = (from gamep in db.GamePlayers
                                where gamep.GameId == gameId
                                orderby gamep.Position
                                select gamep.PlayerId).ToArray();

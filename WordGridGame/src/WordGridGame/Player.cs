@@ -33,9 +33,9 @@ namespace WordGridGame {
         /// </summary>
         public Player(int gameId, int playerId)
         {
-            var mm = sqldata.GetDataContext();
-            var row = (from player in mm.Players
-                       join gamep in mm.GamePlayers on player.Id equals gamep.PlayerId
+            var db = sqldata.GetDataContext();
+            var row = (from player in db.Players
+                       join gamep in db.GamePlayers on player.Id equals gamep.PlayerId
                        where gamep.GameId == gameId && player.Id == playerId
                        select new { player.UserId, player.UserName, gamep.Tiles, gamep.Score }).Single();
             this.userId = row.UserId;
@@ -66,8 +66,8 @@ namespace WordGridGame {
         /// </summary>
         public static Player FindOrCreate(int userId, string userName)
         {
-            var mm = sqldata.GetDataContext();
-            var res = from player in mm.Players
+            var db = sqldata.GetDataContext();
+            var res = from player in db.Players
                       where player.UserId == userId && player.UserName == userName
                       select player;
             var playerList = Microsoft.FSharp.Collections.SeqModule.ToList(res);
@@ -75,23 +75,23 @@ namespace WordGridGame {
             {
                 // An empty F# list has a null tail, so this case means no matching player row
                 // exists.
-                case var _arg3 when (_arg3.TailOrNull== null)  :
+                case var matches when (matches.TailOrNull== null)  :
                     // insert the player
                     string q = "INSERT INTO Players VALUES ({0}, {1})";
                     // Parameters are passed as name then id, matching the column order the INSERT
                     // relies on; a zero row count raises an exception rather than recursing
                     // forever.
-                    int updateRes = mm.DataContext.ExecuteCommand(q, userName, userId);
+                    int updateRes = db.DataContext.ExecuteCommand(q, userName, userId);
                     if (updateRes > 0)
                         return FindOrCreate(userId,  userName);
                     else
                         throw new Exception();
                 // A single-element list has a tail whose own tail is null, so exactly one match
                 // was found.
-                case var _arg3 when (_arg3.TailOrNull.TailOrNull == null)  :
-                        var play = _arg3.HeadOrDefault;
+                case var matches when (matches.TailOrNull.TailOrNull == null)  :
+                        var playerRow = matches.HeadOrDefault;
                         // The returned player has game id 0, score 0 and no tiles.
-                        return new Player(userId, 0, play.Id, userName, 0, FSharpList<Tile>.Empty);
+                        return new Player(userId, 0, playerRow.Id, userName, 0, FSharpList<Tile>.Empty);
                 // Two or more matching rows cannot be resolved to one player.
                 default :
                     throw new Exception("Duplicate player found.");
@@ -103,16 +103,16 @@ namespace WordGridGame {
         /// current position equals this player's seat.
         /// </summary>
         public int[] GetGameIDs(bool myTurnOnly) {
-            var mm = sqldata.GetDataContext();
+            var db = sqldata.GetDataContext();
             if (myTurnOnly) {
-                var res = from game in mm.Games
-                          join gamep in mm.GamePlayers on game.Id equals gamep.GameId
+                var res = from game in db.Games
+                          join gamep in db.GamePlayers on game.Id equals gamep.GameId
                           where gamep.Position == game.CurrentPlayerPosition && gamep.PlayerId == this.PlayerId && game.GameState != (int)WordGridGame.GameState.Finished
                           select gamep.GameId;
                 return SeqModule.ToArray(res);
             } else {
-                var res = from game in mm.Games
-                          join gamep in mm.GamePlayers on game.Id equals gamep.GameId
+                var res = from game in db.Games
+                          join gamep in db.GamePlayers on game.Id equals gamep.GameId
                           where gamep.PlayerId == this.PlayerId && game.GameState != (int)WordGridGame.GameState.Finished
                           select gamep.GameId;
                 return SeqModule.ToArray(res);
@@ -124,18 +124,18 @@ namespace WordGridGame {
         /// both queries yield rows in the same order.
         /// </summary>
         public string[] GetGameNames(bool myTurnOnly) {
-            var mm = sqldata.GetDataContext();
+            var db = sqldata.GetDataContext();
             if (myTurnOnly)
             {
-                var res = from game in mm.Games
-                          join gamep in mm.GamePlayers on game.Id equals gamep.GameId
+                var res = from game in db.Games
+                          join gamep in db.GamePlayers on game.Id equals gamep.GameId
                           where gamep.Position == game.CurrentPlayerPosition && gamep.PlayerId == this.PlayerId && game.GameState != (int)WordGridGame.GameState.Finished
                           select game.Name;
                 return SeqModule.ToArray(res);
             }
             else {
-                var res = from game in mm.Games
-                          join gamep in mm.GamePlayers on game.Id equals gamep.GameId
+                var res = from game in db.Games
+                          join gamep in db.GamePlayers on game.Id equals gamep.GameId
                           where gamep.PlayerId == this.PlayerId && game.GameState != (int)WordGridGame.GameState.Finished
                           select game.Name;
                 return SeqModule.ToArray(res);
