@@ -338,9 +338,9 @@ namespace Closures {
                 changed.AddHandler(new System.EventHandler<Microsoft.WindowsAzure.ServiceRuntime.RoleEnvironmentChangedEventArgs>(new ConfigChangeHandler(configName, configSetter).Invoke));
             }
         }
-        internal class ReturnFlagAsync : Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> {
+        internal class IgnoreFlagAsync : Microsoft.FSharp.Core.FSharpFunc<bool, Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit>> {
             public Microsoft.FSharp.Control.FSharpAsyncBuilder builder;
-            internal ReturnFlagAsync(Microsoft.FSharp.Control.FSharpAsyncBuilder builder) {
+            internal IgnoreFlagAsync(Microsoft.FSharp.Control.FSharpAsyncBuilder builder) {
                 this.builder = builder;
             }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(bool created) {
@@ -355,7 +355,7 @@ namespace Closures {
                 this.builder = builder;
             }
             public override Microsoft.FSharp.Control.FSharpAsync<Microsoft.FSharp.Core.Unit> Invoke(bool created) {
-                return builder.Bind<bool, Microsoft.FSharp.Core.Unit>(FsAzureHelper.FsAzureHelpers.CreateIfNotExistsAsync(this.@this.resultsQueue), new ReturnFlagAsync(builder));
+                return builder.Bind<bool, Microsoft.FSharp.Core.Unit>(FsAzureHelper.FsAzureHelpers.CreateIfNotExistsAsync(this.@this.resultsQueue), new IgnoreFlagAsync(builder));
             }
         }
         /// <summary>
